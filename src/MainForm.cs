@@ -1,0 +1,24 @@
+using System.Windows.Forms;
+using Microsoft.WindowsCE.Forms;
+using Microsoft.Win32;
+using Microsoft.WindowsMobile.PocketOutlook;
+using MichyPrima.ManilaDotNetSDK;
+
+
+namespace ManilaBirthday
+{
+    /// <summary>
+    /// The explicit values fix each direction's number at 0 or 1.
+    /// </summary>
+    public enum SortDirection
+    {
+        Asc = 0,
+        Desc = 1
+    };
+
+    #region Event Delegates
+
+    public delegate string LanguageReadDelegate(string key, string wort);
+    public delegate void ItemOnClickDelegate(object sender);
+    #endregion
+}
