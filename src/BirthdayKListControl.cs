@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using MichyPrima.ManilaDotNetSDK;
 using Microsoft.WindowsMobile.PocketOutlook;
 using VAkos;
+using home = ManilaBirthday.frmManilaBirthday;
 
 namespace ManilaBirthday
 {
@@ -506,11 +507,11 @@ namespace ManilaBirthday
                     return 1;
             birthdayContact a = (birthdayContact)x;
             birthdayContact b = (birthdayContact)y;
-            // Ascending compares b to a, so it actually sorts latest date first.
+            // Ascending puts the earliest date first.
             if (this.m_direction == SortDirection.Ascending)
-                return b.BirthdayThisYear.CompareTo(a.BirthdayThisYear);
-            else
                 return a.BirthdayThisYear.CompareTo(b.BirthdayThisYear);
+            else
+                return b.BirthdayThisYear.CompareTo(a.BirthdayThisYear);
         }
         #endregion
     }
@@ -548,11 +549,11 @@ namespace ManilaBirthday
                     return -1;
                 else
                     return 1;
-            // Ascending compares b to a, so names sort in reverse order.
+            // Ascending sorts names in alphabetical order.
             if (this.m_direction == SortDirection.Ascending)
-                return b.Name.CompareTo(a.Name);
-            else
                 return a.Name.CompareTo(b.Name);
+            else
+                return b.Name.CompareTo(a.Name);
         }
         #endregion
     }

@@ -12,13 +12,12 @@ namespace ManilaBirthday
     /// </summary>
     public enum SortDirection
     {
-        Asc = 0,
-        Desc = 1
+        Ascending = 0,
+        Descending = 1
     };
 
     #region Event Delegates
 
-    public delegate string LanguageReadDelegate(string key, string wort);
     public delegate void ItemOnClickDelegate(object sender);
     #endregion
 }

@@ -82,12 +82,18 @@ namespace ManilaBirthday
 
         private const string nl = "\r\n";
 
+        /// <summary>
+        /// The running main window, which a tapped birthday row closes.
+        /// </summary>
+        public static frmManilaBirthday Instance;
+
         public frmManilaBirthday()
         {
             InitializeComponent();
+            Instance = this;
 
             // installPath ends with a backslash, so the file names below are simply appended.
-            installPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\";
+            installPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\";
 
             ver = new XmlDocument();
             ver.Load(installPath + "ManilaBirthday_2.xml");

@@ -89,6 +89,8 @@ namespace ManilaBirthday
             this.dtp_Time.Size = new System.Drawing.Size(197, 53);
             this.dtp_Time.TabIndex = 8;
             this.dtp_Time.Value = new System.DateTime(2010, 1, 22, 9, 0, 0, 0);
+            this.dtp_Time.GotFocus += new System.EventHandler(this.sip_enable);
+            this.dtp_Time.LostFocus += new System.EventHandler(this.sip_disable);
             // 
             // lb_ReminderTime
             // 
@@ -131,6 +133,8 @@ namespace ManilaBirthday
                 0,
                 0,
                 0});
+            this.ud_DaysBefore.GotFocus += new System.EventHandler(this.sip_enable);
+            this.ud_DaysBefore.LostFocus += new System.EventHandler(this.sip_disable);
             // 
             // lb_ThisDay
             // 
@@ -139,6 +143,7 @@ namespace ManilaBirthday
             this.lb_ThisDay.Name = "lb_ThisDay";
             this.lb_ThisDay.Size = new System.Drawing.Size(392, 43);
             this.lb_ThisDay.Text = "this day";
+            this.lb_ThisDay.Click += new System.EventHandler(this.panel1_Click);
             // 
             // lb_DaysBefore
             // 
@@ -147,6 +152,7 @@ namespace ManilaBirthday
             this.lb_DaysBefore.Name = "lb_DaysBefore";
             this.lb_DaysBefore.Size = new System.Drawing.Size(245, 50);
             this.lb_DaysBefore.Text = "days before";
+            this.lb_DaysBefore.Click += new System.EventHandler(this.pnl_DaysBefore_Click);
             // 
             // frmReminderSettings
             // 

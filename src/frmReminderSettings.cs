@@ -80,7 +80,7 @@ namespace ManilaBirthday
 
         private void panel1_Click(object sender, EventArgs e)
         {
-            mcb_ThisDay.Enabled = !mcb_ThisDay.Enabled;
+            mcb_ThisDay.Checked = !mcb_ThisDay.Checked;
         }
 
         private void pnl_DaysBefore_Click(object sender, EventArgs e)
