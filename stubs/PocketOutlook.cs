@@ -13,8 +13,8 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using System.Windows.Forms;
 using System.Xml;
+using MichyPrima.ManilaDotNetSDK;
 
 namespace Microsoft.WindowsMobile.PocketOutlook
 {
@@ -299,7 +299,8 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         }
 
         /// <summary>
-        /// The phone's contact card: here a plain box with the name and dates.
+        /// The phone's contact card: here a plain box (the Manila SDK stand-in's) with the name
+        /// and dates.
         /// </summary>
         public void ShowDialog()
         {
@@ -308,7 +309,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
                 text += "\r\nBirthday: " + Birthday.ToShortDateString();
             if (Anniversary != DateTime.MinValue)
                 text += "\r\nAnniversary: " + Anniversary.ToShortDateString();
-            MessageBox.Show(text, FileAs);
+            ManilaMessageBoxHelper.MessageBoxShow(FileAs, text, "OK");
         }
 
         internal override void Load(XmlElement e)
