@@ -165,5 +165,56 @@ namespace ManilaBirthday.Tests
                 Assert.Equal("Birthdays", app.GroupHeader.Text_left);
             }
         }
+
+        [Fact]
+        public void SearchFiltersByNameInBothListsAndXClearsThenCloses()
+        {
+            using (App app = new App(Four))
+            {
+                app.Start();
+                app.Menu("Menu", "search");
+                ManilaNewTextBox box = app.Form.Controls.OfType<ManilaNewTextBox>().Single();
+                box.Text = "EVA F";
+                Assert.Equal(new[] { "Eva Frost" }, app.Names());
+
+                ManilaButton x = app.Form.Controls.OfType<ManilaButton>().Single();
+                x.PerformClick();
+                Assert.Equal("", box.Text);
+                Assert.Equal(4, app.Names().Length);
+                x.PerformClick();
+                Assert.Empty(app.Form.Controls.OfType<ManilaNewTextBox>());
+                Assert.Equal(4, app.Names().Length);
+
+                app.Menu("Menu", "calendar entries");
+                app.Menu("Menu", "search");
+                box.Text = "carl";
+                Assert.Equal(new[] { "Carl Dunn", "Carl Dunn" }, app.Names());
+                Assert.IsType<BirthdayPanelCheckBoxItem>(app.Rows<ManilaPanelItem>()[0]);
+            }
+        }
+
+        [Fact]
+        public void ALongListScrollsByDragToItsLastRow()
+        {
+            using (App app = new App(Enumerable.Range(1, 30).Select(i => App.Contact(i, "P" + i, "Q", i)).ToArray()))
+            {
+                app.Start();
+                app.Menu("Menu", "calendar entries");
+                int height = app.List.ClientSize.Height;
+                var rows = app.Rows<BirthdayPanelCheckBoxItem>();
+                Assert.True(rows.Last().Bounds.Bottom > height);
+                for (int i = 0; i < 30; i++)
+                {
+                    app.Mouse("OnMouseDown", 20, height - 5);
+                    app.Mouse("OnMouseMove", 20, 5);
+                    app.Mouse("OnMouseUp", 20, 5);
+                }
+                Assert.DoesNotContain(rows, r => r.Checked);
+
+                int end = app.Rows().Last().Height;
+                app.Tap(20, height - end - rows.Last().Height / 2);
+                Assert.Equal(new[] { rows.Last() }, rows.Where(r => r.Checked));
+            }
+        }
     }
 }
