@@ -439,8 +439,17 @@ namespace MichyPrima.ManilaDotNetSDK
         }
     }
 
+    /// <summary>
+    /// A flat button that fits its text even when small.
+    /// </summary>
     public class ManilaButton : Button
     {
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            e.Graphics.Clear(Color.Gainsboro);
+            e.Graphics.DrawRectangle(Pens.Gray, 0, 0, Width - 1, Height - 1);
+            TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+        }
     }
 
     /// <summary>
