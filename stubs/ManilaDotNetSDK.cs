@@ -353,44 +353,19 @@ namespace MichyPrima.ManilaDotNetSDK
     }
 
     /// <summary>
-    /// A row with one centred button of ButtonSize; a tap on it raises OnClick.
+    /// A row with a button; only BirthdayKListControl.AddButton, which nothing calls, uses it.
     /// </summary>
     public class ManilaPanelButtonItem : ManilaPanelItem
     {
         public ManilaPanelButtonItem()
         {
             Font = SystemFonts.DefaultFont;
-            ButtonText = "";
         }
 
         public Size ButtonSize { get; set; }
         public Font Font { get; set; }
         public string ButtonText { get; set; }
         public bool ShowSeparator { get; set; }
-
-        Rectangle Button(Rectangle bounds)
-        {
-            return new Rectangle(bounds.X + (bounds.Width - ButtonSize.Width) / 2, bounds.Y + (bounds.Height - ButtonSize.Height) / 2, ButtonSize.Width, ButtonSize.Height);
-        }
-
-        public override void OnMouseUp(int X, int Y, bool IsSamePoint)
-        {
-            Rectangle bounds = Bounds;
-            if (Button(bounds).Contains(X, bounds.Y + bounds.Height / 2))
-                base.OnMouseUp(X, Y, IsSamePoint);
-        }
-
-        public override void Render(Graphics g, Rectangle bounds, bool param1)
-        {
-            g.FillRectangle(Brushes.White, bounds);
-            Rectangle button = Button(bounds);
-            g.FillRectangle(Brushes.Gainsboro, button);
-            g.DrawRectangle(Pens.Black, button);
-            SizeF size = g.MeasureString(ButtonText, Font);
-            g.DrawString(ButtonText, Font, Brushes.Black, button.X + (button.Width - size.Width) / 2, button.Y + (button.Height - size.Height) / 2);
-            if (ShowSeparator)
-                g.DrawLine(Pens.LightGray, bounds.Left, bounds.Bottom - 1, bounds.Right, bounds.Bottom - 1);
-        }
     }
 
     /// <summary>

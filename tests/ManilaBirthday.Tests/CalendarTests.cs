@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Windows.Forms;
 using System.Xml;
 using MichyPrima.ManilaDotNetSDK;
 using Xunit;
