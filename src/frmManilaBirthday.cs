@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -1164,8 +1165,9 @@ namespace ManilaBirthday
 
             delCount = appointments.Count;
 
-            // Both delete-all handlers delete while enumerating the restricted collection.
-            foreach (Appointment appointment in appointments)
+            // Both delete-all handlers walk a copy of the restricted collection, so deleting does
+            // not change what is being enumerated.
+            foreach (Appointment appointment in appointments.Cast<Appointment>().ToList())
             {
                 if (appointment.IsRecurring)
                 {
@@ -1191,7 +1193,7 @@ namespace ManilaBirthday
 
             delCount = appointments.Count;
 
-            foreach (Appointment appointment in appointments)
+            foreach (Appointment appointment in appointments.Cast<Appointment>().ToList())
             {
                 if (!appointment.IsRecurring)
                 {

@@ -173,7 +173,8 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 
     /// <summary>
     /// The items of one kind that pass the restrictions, read from the store at each Count and
-    /// foreach; the foreach walks a copy, so deleting items meanwhile is safe.
+    /// at each step of a foreach, as the phone's collections are live: deleting an item meanwhile
+    /// moves the later ones up, so the foreach passes over the next one.
     /// </summary>
     public abstract class PimItemCollection : IEnumerable
     {
@@ -202,14 +203,15 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 
         public IEnumerator GetEnumerator()
         {
-            List<PimItem> items = new List<PimItem>();
-            foreach (XmlElement e in Elements(Store.Load()))
+            for (int i = 0; ; i++)
             {
+                List<XmlElement> elements = Elements(Store.Load());
+                if (i >= elements.Count)
+                    yield break;
                 PimItem item = kind == "Contact" ? (PimItem)new Contact() : new Appointment();
-                item.Load(e);
-                items.Add(item);
+                item.Load(elements[i]);
+                yield return item;
             }
-            return items.GetEnumerator();
         }
     }
 
