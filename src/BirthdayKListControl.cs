@@ -198,6 +198,8 @@ namespace ManilaBirthday
                 new Rectangle(0, 0, bitmap2.Width, bitmap2.Height),
                 new Rectangle(0, 0, bitmap1.Width, bitmap1.Height),
                 GraphicsUnit.Pixel);
+            g.Dispose();
+            bitmap1.Dispose();
             return bitmap2;
         }
 
@@ -245,12 +247,12 @@ namespace ManilaBirthday
                             int diff;
 
                             // Future dates this year count forward; past dates wrap into next
-                            // year, e.g. today day 360, date day 5, 365-day year gives 365-360+5 =
-                            // 10.
+                            // year, to the date's day number there, e.g. today day 360, date day
+                            // 5, 365-day year gives 365-360+5 = 10.
                             if (cnt.BirthdayThisYear.CompareTo(this.today) == 1)
                                 diff = cntDoY - todayDoY;
                             else
-                                diff = endOfYerableYear - todayDoY + cntDoY;
+                                diff = endOfYerableYear - todayDoY + cnt.BirthdayThisYear.AddYears(1).DayOfYear;
 
                             if (diff == 1)
                             {

@@ -43,6 +43,16 @@ namespace ManilaBirthday.Tests
                 Assert.Equal("Carl Dunn", rows[3].MainText.Split('(')[0].Trim());
                 Assert.NotNull(rows[0].Image);
                 Assert.Null(rows[1].Image);
+
+                // A date past this year counts to its day in the next year: from 30 December of
+                // a leap year to 1 March is 61 days.
+                typeof(BirthdayKListControl).GetField("today", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .SetValue(app.List, new DateTime(2024, 12, 30));
+                birthdayContact ida = new birthdayContact(new Microsoft.WindowsMobile.PocketOutlook.Contact(), false);
+                ida.FirstName = "Ida";
+                ida.BirthdayThisYear = new DateTime(2024, 3, 1);
+                app.List.AddBirthdayPanelItem(ida);
+                Assert.Equal("Ida   (in 61 days)", app.Rows<BirthdayPanelItem>().Last().MainText.Trim());
             }
         }
 
