@@ -141,14 +141,17 @@ namespace ManilaBirthday
             float y;
 
             Color backColor = Color.FromArgb(dcolor, dcolor, dcolor);
+            SolidBrush backBrush = new SolidBrush(backColor);
+            Pen linePen = new Pen(Color.FromArgb(130, 130, 130));
+            SolidBrush textBrush = new SolidBrush(_color);
 
-            g.FillRectangle(new SolidBrush(backColor), bounds);
+            g.FillRectangle(backBrush, bounds);
 
             // Vertical lines every third pixel, a shade darker (130) than the fill (140), give the
             // hatched look; x runs from 0, not from bounds.X.
             for (int i = 0; i < bounds.Width - 1; i = i + 3)
             {
-                g.DrawLine(new Pen(Color.FromArgb(130, 130, 130)), i, bounds.Y, i, bounds.Y + bounds.Height);
+                g.DrawLine(linePen, i, bounds.Y, i, bounds.Y + bounds.Height);
             }
 
             l = g.MeasureString(_lefttext, stdfont);
@@ -156,14 +159,18 @@ namespace ManilaBirthday
             // Integer half of the row height minus half the text height; e.g. height 35 and text
             // height 14 gives bounds.Y + 17 - 7, drawn one pixel lower.
             y = (float)(bounds.Y + bounds.Height / 2 - l.Height / 2);
-            g.DrawString(_lefttext, stdfont, new SolidBrush(_color), x, y + 1);
+            g.DrawString(_lefttext, stdfont, textBrush, x, y + 1);
 
             l = g.MeasureString(_righttext, stdfont);
             // The right caption ends _borderdistance pixels before bounds.Width, counted from x 0;
             // e.g. width 480, text width 100 and border 10 gives x = 370.
             x = (float)(bounds.Width - l.Width - _borderdistance);
             y = (float)(bounds.Y + bounds.Height / 2 - l.Height / 2);
-            g.DrawString(_righttext, stdfont, new SolidBrush(_color), x, y + 1);
+            g.DrawString(_righttext, stdfont, textBrush, x, y + 1);
+            stdfont.Dispose();
+            backBrush.Dispose();
+            linePen.Dispose();
+            textBrush.Dispose();
         }
 
         public Rectangle Bounds

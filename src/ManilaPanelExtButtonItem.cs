@@ -191,17 +191,17 @@ namespace ManilaBirthday
             g.DrawLine(blackPen, btn.X + btn.Width, btn.Y, btn.X + btn.Width, btn.Y + btn.Height);
             _stringSize = g.MeasureString(_buttontext, _btnFont);
 
-            g.DrawString(_buttontext, _btnFont, new SolidBrush(Color.Black), btn.X + btn.Width / 2 - _stringSize.Width / 2, btn.Y + btn.Height / 2 - _stringSize.Height / 2);
+            g.DrawString(_buttontext, _btnFont, Brushes.Black, btn.X + btn.Width / 2 - _stringSize.Width / 2, btn.Y + btn.Height / 2 - _stringSize.Height / 2);
 
             X = _txtOffsetX;
             // The main line sits at a quarter of the height and the secondary line at three
             // fifths; with height 75 these are 18 and 45, using integer division.
             Y = bounds.Y + bounds.Height / 4;
-            g.DrawString(_maintext, _mainfont, new SolidBrush(Color.Black), X, Y + 1);
+            g.DrawString(_maintext, _mainfont, Brushes.Black, X, Y + 1);
 
             X = _txtOffsetX;
             Y = bounds.Y + bounds.Height / 5 * 3;
-            g.DrawString(_secondarytext, _secondaryfont, new SolidBrush(Color.Black), X, Y + 1);
+            g.DrawString(_secondarytext, _secondaryfont, Brushes.Black, X, Y + 1);
         }
 
         public Rectangle Bounds

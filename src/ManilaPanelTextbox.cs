@@ -116,8 +116,9 @@ namespace ManilaBirthday
             float x = 50;
             // E.g. bounds.Y 100, height 50 and text height 16 give y = 100 + 25 - 8 = 117.
             float y = (float)(bounds.Y + (bounds.Height / 2) - (s.Height / 2));
-            g.DrawString(_MainText, stdfont, new SolidBrush(Color.Black), x, y);
-            g.DrawLine(new System.Drawing.Pen(Color.White), 0, bounds.Y, bounds.Width, bounds.Y);
+            g.DrawString(_MainText, stdfont, Brushes.Black, x, y);
+            g.DrawLine(Pens.White, 0, bounds.Y, bounds.Width, bounds.Y);
+            stdfont.Dispose();
         }
 
         private Rectangle _bounce = new Rectangle();
