@@ -12,7 +12,8 @@ namespace ManilaBirthday.Tests
 {
     /// <summary>
     /// The program as a user meets it: the shipped data files beside it, a store file of the
-    /// test's contacts, the main window as Program.Main creates it, and its menus, rows and boxes.
+    /// test's contacts and the picture that Anna's names, the main window as Program.Main creates
+    /// it, and its menus, rows and boxes.
     /// </summary>
     public sealed class App : IDisposable
     {
@@ -25,6 +26,7 @@ namespace ManilaBirthday.Tests
             foreach (string file in Directory.GetFiles(Path.Combine(Dir, "shipped")))
                 File.Copy(file, Path.Combine(Dir, Path.GetFileName(file)), true);
             File.WriteAllText(StoreFile, "<store>" + string.Concat(contacts) + "</store>");
+            new System.Drawing.Bitmap(40, 60).Save(Path.Combine(Path.GetTempPath(), "anna.png"));
             Environment.SetEnvironmentVariable("POCKETOUTLOOK_STORE", StoreFile);
         }
 

@@ -29,8 +29,6 @@ namespace ManilaBirthday.Tests
         static App Calendar(string appointments = "")
         {
             App app = new App(Contacts + appointments);
-            System.Drawing.Bitmap picture = new System.Drawing.Bitmap(30, 30);
-            picture.Save(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(app.StoreFile), "anna.png"));
             app.Start();
             app.Menu("Menu", "calendar entries");
             return app;

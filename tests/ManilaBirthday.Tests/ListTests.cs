@@ -27,8 +27,6 @@ namespace ManilaBirthday.Tests
         {
             using (App app = new App(Four))
             {
-                System.Drawing.Bitmap picture = new System.Drawing.Bitmap(40, 60);
-                picture.Save(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(app.StoreFile), "anna.png"));
                 app.Start();
 
                 Assert.Equal("Manila Birthday v2.0", app.Header.Text);
