@@ -21,7 +21,7 @@ namespace ManilaBirthday
         private string _righttext = "";
         private Color _color = Color.Black;
         private int _borderdistance = 10;
-        private Rectangle _bounce = Rectangle.Empty;
+        private Rectangle _bounds = Rectangle.Empty;
         private int _h = 35;
 
         #endregion
@@ -155,17 +155,17 @@ namespace ManilaBirthday
             }
 
             l = g.MeasureString(_lefttext, stdfont);
-            x = (float)_borderdistance;
+            x = _borderdistance;
             // Integer half of the row height minus half the text height; e.g. height 35 and text
             // height 14 gives bounds.Y + 17 - 7, drawn one pixel lower.
-            y = (float)(bounds.Y + bounds.Height / 2 - l.Height / 2);
+            y = bounds.Y + bounds.Height / 2 - l.Height / 2;
             g.DrawString(_lefttext, stdfont, textBrush, x, y + 1);
 
             l = g.MeasureString(_righttext, stdfont);
             // The right caption ends _borderdistance pixels before bounds.Width, counted from x 0;
             // e.g. width 480, text width 100 and border 10 gives x = 370.
-            x = (float)(bounds.Width - l.Width - _borderdistance);
-            y = (float)(bounds.Y + bounds.Height / 2 - l.Height / 2);
+            x = bounds.Width - l.Width - _borderdistance;
+            y = bounds.Y + bounds.Height / 2 - l.Height / 2;
             g.DrawString(_righttext, stdfont, textBrush, x, y + 1);
             stdfont.Dispose();
             backBrush.Dispose();
@@ -175,8 +175,8 @@ namespace ManilaBirthday
 
         public Rectangle Bounds
         {
-            get { return _bounce; }
-            set { _bounce = value; }
+            get { return _bounds; }
+            set { _bounds = value; }
         }
 
         public int Height

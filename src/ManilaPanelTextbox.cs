@@ -115,23 +115,23 @@ namespace ManilaBirthday
             SizeF s = g.MeasureString(_MainText, stdfont);
             float x = 50;
             // E.g. bounds.Y 100, height 50 and text height 16 give y = 100 + 25 - 8 = 117.
-            float y = (float)(bounds.Y + (bounds.Height / 2) - (s.Height / 2));
+            float y = bounds.Y + (bounds.Height / 2) - (s.Height / 2);
             g.DrawString(_MainText, stdfont, Brushes.Black, x, y);
             g.DrawLine(Pens.White, 0, bounds.Y, bounds.Width, bounds.Y);
             stdfont.Dispose();
         }
 
-        private Rectangle _bounce = new Rectangle();
+        private Rectangle _bounds = new Rectangle();
 
         Rectangle MichyPrima.ManilaDotNetSDK.KListControl.IKListItem.Bounds
         {
             get
             {
-                return _bounce;
+                return _bounds;
             }
             set
             {
-                _bounce = value;
+                _bounds = value;
             }
         }
 
