@@ -143,7 +143,7 @@ namespace ManilaBirthday
             this.lb_ThisDay.Name = "lb_ThisDay";
             this.lb_ThisDay.Size = new System.Drawing.Size(392, 43);
             this.lb_ThisDay.Text = "this day";
-            this.lb_ThisDay.Click += new System.EventHandler(this.panel1_Click);
+            this.lb_ThisDay.Click += new System.EventHandler(this.lb_ThisDay_Click);
             // 
             // lb_DaysBefore
             // 
@@ -152,7 +152,7 @@ namespace ManilaBirthday
             this.lb_DaysBefore.Name = "lb_DaysBefore";
             this.lb_DaysBefore.Size = new System.Drawing.Size(245, 50);
             this.lb_DaysBefore.Text = "days before";
-            this.lb_DaysBefore.Click += new System.EventHandler(this.pnl_DaysBefore_Click);
+            this.lb_DaysBefore.Click += new System.EventHandler(this.lb_DaysBefore_Click);
             // 
             // frmReminderSettings
             // 

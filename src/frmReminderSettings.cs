@@ -78,12 +78,12 @@ namespace ManilaBirthday
             sip.Enabled = false;
         }
 
-        private void panel1_Click(object sender, EventArgs e)
+        private void lb_ThisDay_Click(object sender, EventArgs e)
         {
             mcb_ThisDay.Checked = !mcb_ThisDay.Checked;
         }
 
-        private void pnl_DaysBefore_Click(object sender, EventArgs e)
+        private void lb_DaysBefore_Click(object sender, EventArgs e)
         {
             mcb_DaysBefore.Checked = !mcb_DaysBefore.Checked;
         }
