@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using MichyPrima.ManilaDotNetSDK;
 using Microsoft.WindowsMobile.PocketOutlook;
 using VAkos;
-using home = ManilaBirthday.frmManilaBirthday;
 
 namespace ManilaBirthday
 {
@@ -179,28 +178,28 @@ namespace ManilaBirthday
             int width = _picturesize;
             int height = _picturesize;
             
-            Bitmap bitmap1 = new Bitmap(image);
+            Bitmap original = new Bitmap(image);
             if (image.Width < image.Height)
             {
-                float ssize1 = (float)image.Width / image.Height;
-                width = (int)(ssize1 * _picturesize);
+                float ratio = (float)image.Width / image.Height;
+                width = (int)(ratio * _picturesize);
 
             }
             else
             {
-                float ssize1 = (float)image.Height / image.Width;
-                height = (int)(ssize1 * _picturesize);
+                float ratio = (float)image.Height / image.Width;
+                height = (int)(ratio * _picturesize);
             }
-            Bitmap bitmap2 = new Bitmap(width, height);
-            Graphics g = Graphics.FromImage(bitmap2);
+            Bitmap scaled = new Bitmap(width, height);
+            Graphics g = Graphics.FromImage(scaled);
             g.DrawImage(
-                bitmap1,
-                new Rectangle(0, 0, bitmap2.Width, bitmap2.Height),
-                new Rectangle(0, 0, bitmap1.Width, bitmap1.Height),
+                original,
+                new Rectangle(0, 0, scaled.Width, scaled.Height),
+                new Rectangle(0, 0, original.Width, original.Height),
                 GraphicsUnit.Pixel);
             g.Dispose();
-            bitmap1.Dispose();
-            return bitmap2;
+            original.Dispose();
+            return scaled;
         }
 
         public void AddBirthdayPanelItem(birthdayContact cnt)
@@ -243,7 +242,7 @@ namespace ManilaBirthday
                             int todayDoY = this.today.DayOfYear;
                             int cntDoY = cnt.BirthdayThisYear.DayOfYear;
                             // Day number of 31 December: 365, or 366 in a leap year.
-                            int endOfYerableYear = new DateTime(this.today.Year, 12, 31).DayOfYear;
+                            int lastDayOfYear = new DateTime(this.today.Year, 12, 31).DayOfYear;
                             int diff;
 
                             // Future dates this year count forward; past dates wrap into next
@@ -252,7 +251,7 @@ namespace ManilaBirthday
                             if (cnt.BirthdayThisYear.CompareTo(this.today) == 1)
                                 diff = cntDoY - todayDoY;
                             else
-                                diff = endOfYerableYear - todayDoY + cnt.BirthdayThisYear.AddYears(1).DayOfYear;
+                                diff = lastDayOfYear - todayDoY + cnt.BirthdayThisYear.AddYears(1).DayOfYear;
 
                             if (diff == 1)
                             {
@@ -413,12 +412,12 @@ namespace ManilaBirthday
         public void Item_OnClick(object Sender)
         {
             BirthdayPanelItem item = Sender as BirthdayPanelItem;
-            // Opens the Outlook contact on its own thread and closes the home screen at once.
+            // Opens the Outlook contact on its own thread and closes the main window at once.
             Contact c = new Contact(item.BirthdayContact.ItemId);
             System.Threading.Thread t1 = new System.Threading.Thread(new System.Threading.ThreadStart(c.ShowDialog));
             t1.Start(); 
             
-            home.Instance.Close();
+            frmManilaBirthday.Instance.Close();
         }
     }
 
@@ -435,7 +434,6 @@ namespace ManilaBirthday
         public Boolean Anniversary;
         public Int32 Age;
         public ItemId ItemId;
-        private String s;
 
         public birthdayContact(Contact c, bool anniversary)
         {
@@ -461,12 +459,12 @@ namespace ManilaBirthday
             {
                 this.BirthdayThisYear = new DateTime(DateTime.Today.Year, this.Birthday.Month, this.Birthday.Day - 1);
             }
-            this.ItemId = ((PimItem)c).ItemId;
+            this.ItemId = c.ItemId;
         }
         public string strID()
         {
 
-            s = this.ItemId.ToString();
+            String s = this.ItemId.ToString();
             // Expects the id text to be longer than 6 characters, or Substring throws; the last
             // part marks anniversary 1 or birthday 0.
             return s.Substring(0, 6) + "_" + s.Substring(6) + "_"+ (this.Anniversary ? "1" : "0");
