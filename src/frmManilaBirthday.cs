@@ -473,15 +473,15 @@ namespace ManilaBirthday
                 else
                 {
                 // from today -->
-                    for (int iximo = 0; iximo < this.contacts.Count; iximo++)
+                    for (int i = 0; i < this.contacts.Count; i++)
                     {
                         // This finds the first contact whose date this year falls on or after
                         // today, so the list can be rotated around it. It assumes contacts is
                         // already sorted by BirthdayContactComparer. If no contact qualifies,
                         // startIndex stays 0 and the list is shown in sorted order.
-                        if (((birthdayContact)this.contacts[iximo]).BirthdayThisYear.CompareTo(bisHeute) >= 0)
+                        if (((birthdayContact)this.contacts[i]).BirthdayThisYear.CompareTo(bisHeute) >= 0)
                         {
-                            startIndex = iximo;
+                            startIndex = i;
                             break;
                         }
                     }
@@ -1384,7 +1384,7 @@ namespace ManilaBirthday
                     // The handler is detached while the other items are unchecked, so their
                     // StatusChanged does not re-enter this method. This makes the list behave like
                     // radio buttons.
-                    if ((object)languageCheckBoxItem != (object)((LanguagePanelCheckBoxItem)Sender))
+                    if (languageCheckBoxItem != Sender)
                     {
                         languageCheckBoxItem.StatusChanged -= new ManilaPanelCheckBoxItem.StatusChangedEventHandler(languageItem_StatusChanged);
                         languageCheckBoxItem.Checked = false;
@@ -1466,9 +1466,7 @@ namespace ManilaBirthday
 
         private string SubjectCheckBoxToString(string cb)
         {
-            string SubjectDisplay = "%b: %fn %ln";
-
-            SubjectDisplay = SubjectCheckBoxToPattern(cb);
+            string SubjectDisplay = SubjectCheckBoxToPattern(cb);
 
             // The display uses the Birthday label for %b, even though anniversary entries use the
             // Anniversary label.
@@ -1569,7 +1567,7 @@ namespace ManilaBirthday
                 {
                     // This uses the same detach, uncheck, reattach pattern as the language list,
                     // to keep one subject checked without recursion.
-                    if ((object)cbItem != (object)((ManilaPanelCheckBoxItem)Sender))
+                    if (cbItem != Sender)
                     {
                         cbItem.StatusChanged -= new ManilaPanelCheckBoxItem.StatusChangedEventHandler(SubjectCheckBoxItem_StatusChanged);
                         cbItem.Checked = false;
